@@ -18,13 +18,11 @@ public class JobTests
 
     static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).sqrMagnitude < 1e-4f, expected + " != " + actual);
 
-    // The nearest asteroid straight ahead, 10 units away, and the ship's velocity.
-    GameObject Aim(Vector3 velocity)
+    // Puts an asteroid 10 units straight ahead of the ship at the origin, the nearest one, and sets the ship's velocity.
+    void Aim(Vector3 velocity)
     {
-        var asteroid = Named("field").transform.Cast<Transform>().First().gameObject;
-        asteroid.transform.position = new Vector3(0, 0, 10);
+        Named("field").transform.Cast<Transform>().First().position = new Vector3(0, 0, 10);
         game.ship.rigidbody.velocity = velocity;
-        return asteroid;
     }
 
     string Service(int relays)
@@ -99,10 +97,10 @@ public class JobTests
         Assert.Contains("cursor locked, play thrust", status);
         Assert.True(player.exhaustEffect.activeInHierarchy);
         Near(new Vector3(0, 0, 10), game.ship.rigidbody.velocity);
-        status = game.Run("50 Thrust Boost");
+        status = game.Run("100 Thrust Boost");
         Assert.Contains("loopSource pitch 1.3, anim flameBoost", status);
-        Assert.Contains("FUEL: 99%", status);
-        Near(new Vector3(0, 0, 160), game.ship.rigidbody.velocity);
+        Assert.Contains("FUEL: 98%", status);
+        Near(new Vector3(0, 0, 310), game.ship.rigidbody.velocity);
         Assert.Contains("loopSource pitch 1, anim flameJiggle", game.Run("Thrust"));
         Assert.Contains("stop thrust", game.Run("1"));
         Assert.False(player.exhaustEffect.activeInHierarchy);
