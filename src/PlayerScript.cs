@@ -180,9 +180,9 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 	public virtual void AddHP(float hpToAdd) {
 		playerHP -= hpToAdd;
 		hullIntegrityText.text = "HULL INTEGRITY: " + playerHP.ToString("#") + "%";
-		// Not being above zero covers both zero and NaN; every further hit while at or below zero
-		// starts another Die coroutine.
-		if (!(playerHP > 0)) StartCoroutine_Auto(Die(0));
+		// Not being above zero covers both zero and NaN; Die clears inGameControls on its first
+		// step, so further hits during the death delay start no other Die.
+		if (!(playerHP > 0) && inGameControls) StartCoroutine_Auto(Die(0));
 	}
 	public virtual void DrainO2() {
 		playerO2 -= o2DrainPerSecond * UnityEngine.Time.deltaTime;

@@ -170,6 +170,7 @@ public class JobTests
         Assert.Contains("black x=0", status);
         Assert.Contains("stop humm, stop thrust, play die", status);
         Assert.False(player.inGameControls);
+        Assert.DoesNotContain("play die", game.Run("hit"));
         Assert.Contains("play speechDie", game.Run("50"));
         Assert.DoesNotContain("HULL INTEGRITY: 100%", game.Run("99"));
         status = game.Run("1");
