@@ -146,7 +146,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		GenerateLevel();
 		// SlideToNormal is started only when the screen is black; a reset from a visible state
 		// skips the fade back in.
-		if (isBlack) StartCoroutine_Auto(SlideToNormal());
+		if (isBlack) StartCoroutine(SlideToNormal());
 		inGameControls = true;
 		audioSourceHumm.Play();
 	}
@@ -155,7 +155,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 	/// black screen.
 	/// </summary>
 	public virtual System.Collections.IEnumerator ResetWithFade() {
-		StartCoroutine_Auto(SlideToBlack());
+		StartCoroutine(SlideToBlack());
 		yield return new UnityEngine.WaitForSeconds(1f);
 		ResetGame();
 	}
@@ -182,14 +182,14 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		hullIntegrityText.text = "HULL INTEGRITY: " + playerHP.ToString("#") + "%";
 		// Not being above zero covers both zero and NaN; Die clears inGameControls on its first
 		// step, so further hits during the death delay start no other Die.
-		if (!(playerHP > 0) && inGameControls) StartCoroutine_Auto(Die(0));
+		if (!(playerHP > 0) && inGameControls) StartCoroutine(Die(0));
 	}
 	public virtual void DrainO2() {
 		playerO2 -= o2DrainPerSecond * UnityEngine.Time.deltaTime;
 		o2text.text = "O²: " + playerO2.ToString("#") + "%";
 		// This runs every frame while controls are on, so Die is started only until Die clears
 		// inGameControls on its first step.
-		if (!(playerO2 > 0)) StartCoroutine_Auto(Die(1));
+		if (!(playerO2 > 0)) StartCoroutine(Die(1));
 	}
 	public virtual void OnCollisionEnter(UnityEngine.Collision collision) {
 		// Damage grows with the square of speed relative to collisionMaxSpeed and is capped at
@@ -205,7 +205,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		damage = UnityEngine.Mathf.Clamp(damage, 0, collisionMaxDmg);
 		// Shake never drops below 0.01 even for a zero-damage bump, and never exceeds
 		// camShakeMaxIntensity.
-		StartCoroutine_Auto(CamShake(UnityEngine.Mathf.Clamp(damage / collisionMaxDmg, 0.01f, camShakeMaxIntensity)));
+		StartCoroutine(CamShake(UnityEngine.Mathf.Clamp(damage / collisionMaxDmg, 0.01f, camShakeMaxIntensity)));
 		audioSourceShip.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
 		audioSourceShip.PlayOneShot(soundBump);
 		AddHP(damage);
@@ -229,7 +229,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		camrotator.transform.localPosition = UnityEngine.Vector3.zero;
 	}
 	public virtual System.Collections.IEnumerator WinGame() {
-		yield return StartCoroutine_Auto(SlideToBlack());
+		yield return StartCoroutine(SlideToBlack());
 		// More than 50 hull gets the normal win speech, 50 or less the alternate one.
 		if (!(playerHP <= 50)) audioSourceSpeech.PlayOneShot(speechWin); else audioSourceSpeech.PlayOneShot(speechWinBad);
 		inGameControls = false;
@@ -245,7 +245,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		relaysServiced.text = "RELAYS SERVICED: " + objectivesComplete + " OF " + maxObjectives;
 		// Using >= keeps the win reachable if servicing is reported more than maxObjectives times,
 		// but each such call starts another WinGame.
-		if (objectivesComplete >= maxObjectives) StartCoroutine_Auto(WinGame());
+		if (objectivesComplete >= maxObjectives) StartCoroutine(WinGame());
 	}
 	public virtual void Awake() {
 		((UnityEngine.Behaviour) starCam.GetComponent("FlareLayer")).enabled = false;
@@ -256,7 +256,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		// The screen starts black so the level is generated out of view before sliding in.
 		SetBlack();
 		GenerateLevel();
-		StartCoroutine_Auto(SlideToNormal());
+		StartCoroutine(SlideToNormal());
 		thanksfortext.gameObject.SetActive(false);
 		audioSourceSpeech.PlayOneShot(speechIntro);
 	}
@@ -364,7 +364,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 				}
 				playerFuelText.text = "FUEL: " + playerFuel.ToString("#") + "%";
 			}
-			if (UnityEngine.Input.GetButtonDown("Restart")) StartCoroutine_Auto(ResetWithFade());
+			if (UnityEngine.Input.GetButtonDown("Restart")) StartCoroutine(ResetWithFade());
 			DrainO2();
 		}
 		else if (!UnityEngine.Input.GetMouseButton(1)) {

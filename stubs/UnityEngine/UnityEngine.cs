@@ -109,8 +109,6 @@ namespace UnityEngine
             coroutine.Step();
             return coroutine;
         }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
     }
 
     public sealed class Coroutine
