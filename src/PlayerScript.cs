@@ -11,7 +11,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 	public UnityEngine.Transform stars;
 	public UnityEngine.GameObject exhaustEffect;
 	public UnityEngine.GameObject exhaustEffectModel;
-	private UnityEngine.Component exhaustEffectAnimator;
+	private UnityEngine.Animator exhaustEffectAnimator;
 	public bool inGameControls = true;
 	public UnityEngine.AudioSource audioSourceHumm;
 	public UnityEngine.AudioClip soundHumm;
@@ -268,10 +268,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		float size = 1;
 		for (int i = 0; i < asteroidAmount; i++) {
 			// Asteroids are placed toward negative x from fieldOrigin but toward positive y and z.
-			float posX = fieldOrigin.position.x + UnityEngine.Random.Range(0f, -fieldDimensions.x);
-			float posY = fieldOrigin.position.y + UnityEngine.Random.Range(0f, fieldDimensions.y);
-			UnityEngine.Vector3 origin = fieldOrigin.position;
-			position = new UnityEngine.Vector3(posX, posY, origin.z + UnityEngine.Random.Range(0f, fieldDimensions.z));
+			position = new UnityEngine.Vector3(fieldOrigin.position.x + UnityEngine.Random.Range(0f, -fieldDimensions.x), fieldOrigin.position.y + UnityEngine.Random.Range(0f, fieldDimensions.y), fieldOrigin.position.z + UnityEngine.Random.Range(0f, fieldDimensions.z));
 			rotation = UnityEngine.Quaternion.Euler(UnityEngine.Random.Range(0, 360), UnityEngine.Random.Range(0, 360), UnityEngine.Random.Range(0, 360));
 			asteroid = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(asteroidPrefabs[UnityEngine.Random.Range(0, asteroidPrefabs.Length)], position, rotation);
 			asteroid.transform.parent = fieldOrigin;
@@ -298,17 +295,13 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		UnityEngine.GameObject relay = null;
 		for (int i = 0; i < maxObjectives; i++) {
 			// Relays are kept to the middle half of the field's x span.
-			float posX = fieldOrigin.position.x + UnityEngine.Random.Range(-fieldDimensions.x * 0.25f, -fieldDimensions.x * 0.75f);
-			float posY = fieldOrigin.position.y + UnityEngine.Random.Range(0f, fieldDimensions.y);
-			UnityEngine.Vector3 origin = fieldOrigin.position;
-			position = new UnityEngine.Vector3(posX, posY, origin.z + UnityEngine.Random.Range(0f, fieldDimensions.z));
+			position = new UnityEngine.Vector3(fieldOrigin.position.x + UnityEngine.Random.Range(-fieldDimensions.x * 0.25f, -fieldDimensions.x * 0.75f), fieldOrigin.position.y + UnityEngine.Random.Range(0f, fieldDimensions.y), fieldOrigin.position.z + UnityEngine.Random.Range(0f, fieldDimensions.z));
 			rotation = UnityEngine.Quaternion.Euler(0f, UnityEngine.Random.Range(0, 360), 0f);
 			relay = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(hyperspaceRelayPrefab, position, rotation);
 			relay.transform.parent = relayParent;
 			((Objective) relay.transform.Find("objective").gameObject.GetComponent(typeof(Objective))).SetPlayerScript(gameObject, this);
-			int panelAngle = UnityEngine.Random.Range(0, 360);
 			UnityEngine.Vector3 panelAngles = relay.transform.Find("solarPanelBase").localEulerAngles;
-			panelAngles.y = panelAngle;
+			panelAngles.y = UnityEngine.Random.Range(0, 360);
 			relay.transform.Find("solarPanelBase").localEulerAngles = panelAngles;
 		}
 	}
@@ -346,11 +339,11 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 			if (UnityEngine.Input.GetButton("Thrust") && !(playerFuel <= 0)) {
 				if (UnityEngine.Input.GetButtonDown("Boost")) {
 					audioSourceLoop.pitch = 1.3f;
-					((UnityEngine.Animator) exhaustEffectAnimator).CrossFade("flameBoost", 0.5f);
+					exhaustEffectAnimator.CrossFade("flameBoost", 0.5f);
 				}
 				if (UnityEngine.Input.GetButtonUp("Boost")) {
 					audioSourceLoop.pitch = 1f;
-					((UnityEngine.Animator) exhaustEffectAnimator).CrossFade("flameJiggle", 0.5f);
+					exhaustEffectAnimator.CrossFade("flameJiggle", 0.5f);
 				}
 				if (UnityEngine.Input.GetButton("Boost")) {
 					// Boost gives three times the impulse of normal thrust (1.5 vs 0.5) for four
