@@ -75,7 +75,6 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		UnityEngine.Vector3 position = blackScreen.transform.localPosition;
 		position.x = bsout;
 		blackScreen.transform.localPosition = position;
-		timer = 0;
 		while (timer < time) {
 			position = blackScreen.transform.localPosition;
 			// bsout is the off-screen x position; the screen slides from bsout to 0 over 0.3
@@ -215,7 +214,6 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		float time = 0.5f;
 		float rndSignX = UnityEngine.Mathf.Sign(UnityEngine.Random.Range(-1f,1f));
 		float rndSignY = UnityEngine.Mathf.Sign(UnityEngine.Random.Range(-1f,1f));
-		timer = 0;
 		while (timer < time) {
 			UnityEngine.Vector3 position = camrotator.transform.localPosition;
 			position.x = rndSignX * camShakeIntensity * camShakeCurveX.Evaluate(timer / time);
