@@ -30,7 +30,7 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 	public UnityEngine.AudioClip soundService;
 	public UnityEngine.GameObject blackScreen;
 	private bool isBlack = false;
-	private float bsout = 1.5f;
+	private float blackScreenOffX = 1.5f;
 	private UnityEngine.Quaternion originalRotation = UnityEngine.Quaternion.identity;
 	private float playerHP = 100;
 	private float playerO2 = 100;
@@ -73,13 +73,13 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		float time = 0.3f;
 		blackScreen.SetActive(true);
 		UnityEngine.Vector3 position = blackScreen.transform.localPosition;
-		position.x = bsout;
+		position.x = blackScreenOffX;
 		blackScreen.transform.localPosition = position;
 		while (timer < time) {
 			position = blackScreen.transform.localPosition;
-			// bsout is the off-screen x position; the screen slides from bsout to 0 over 0.3
-			// seconds, and the end is set to exactly 0 because the timer can overshoot.
-			position.x = bsout * (1 - timer / time);
+			// The screen slides from blackScreenOffX to 0 over 0.3 seconds, and the end is set to
+			// exactly 0 because the timer can overshoot.
+			position.x = blackScreenOffX * (1 - timer / time);
 			blackScreen.transform.localPosition = position;
 			yield return new UnityEngine.WaitForEndOfFrame();
 			timer += UnityEngine.Time.deltaTime;
@@ -106,14 +106,15 @@ public class PlayerScript : UnityEngine.MonoBehaviour {
 		timer = time;
 		while (timer > 0) {
 			position = blackScreen.transform.localPosition;
-			// Slides from 0 to -bsout, then parks at +bsout, ready for the next SlideToBlack.
-			position.x = -bsout * (1 - timer / time);
+			// Slides from 0 to -blackScreenOffX, then parks at +blackScreenOffX, ready for the next
+			// SlideToBlack.
+			position.x = -blackScreenOffX * (1 - timer / time);
 			blackScreen.transform.localPosition = position;
 			yield return new UnityEngine.WaitForEndOfFrame();
 			timer -= UnityEngine.Time.deltaTime;
 		}
 		position = blackScreen.transform.localPosition;
-		position.x = bsout;
+		position.x = blackScreenOffX;
 		blackScreen.transform.localPosition = position;
 		blackScreen.SetActive(false);
 		isBlack = false;
